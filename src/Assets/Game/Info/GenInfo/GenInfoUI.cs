@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GenInfoUI : MonoBehaviour
+{
+    private GameStatus gameStatus;
+    [SerializeField] private Canvas genInfoCanvas;
+    [SerializeField] private GenInfoPanel[] genInfoPanel = new GenInfoPanel[11];
+
+    private float[] yPosition = new float[2];
+    private int posIndex;
+
+    private void Start() {
+        gameStatus = FindObjectOfType<GameStatus>();
+        yPosition[0] = 10;
+        yPosition[1] = 0;
+        transform.position = new Vector2(transform.position.x, yPosition[0]);
+    }
+
+    public void ToggleGenInfo() {
+        StartCoroutine(ToggleMenu());
+    }
+    private IEnumerator ToggleMenu() {
+        if (posIndex == 0) {
+            posIndex = 1;
+        }
+        else {
+            posIndex = 0;
+        }
+        Vector3 targetPos = new Vector2(transform.position.x, yPosition[posIndex]);
+        var speed = (Mathf.Pow(Vector2.Distance(transform.position, targetPos), 2)) + 0.1f;
+        while (transform.position != targetPos) {
+            transform.position = Vector3.MoveTowards(transform.position, targetPos, Time.deltaTime * speed);
+            yield return new WaitForSeconds(0.01f);
+        }
+    }
+
+    public void SpawnPanel(int gen) {
+        genInfoPanel[gen].gameObject.SetActive(true);
+    }
+
+    public void RespawnPanels() {
+        for (int i = 0; i < 11; i++) {
+            genInfoPanel[i].CollectPanelInfo();
+        }
+    }
+    
+}

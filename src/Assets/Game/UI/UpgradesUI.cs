@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UpgradesUI : MonoBehaviour {
+    
+
+    
+
+    private float[] yPosition = new float[2];
+    private int posIndex;
+    private ChangeArea changeArea;
+    
+    
+    // Start is called before the first frame update
+    void Start(){
+        changeArea = FindObjectOfType<ChangeArea>();
+        yPosition[0] = -10;
+        yPosition[1] = 0;
+        transform.position = new Vector2(0, -10);
+    }
+
+    public void ToggleUpgrades() {
+        StartCoroutine(ToggleMenu());
+    }
+
+    private IEnumerator ToggleMenu() {
+        if (posIndex == 0) {
+            posIndex = 1;
+        }
+        else {
+            posIndex = 0;
+        }
+        var targetPos = new Vector2(changeArea.GetPage() * 6, yPosition[posIndex]);
+        var speed = (Mathf.Pow(Vector2.Distance(transform.position, targetPos), 2)) + 0.1f;
+        while (new Vector2(transform.position.x, transform.position.y) != targetPos) {
+            transform.position = Vector2.MoveTowards(transform.position, targetPos, Time.deltaTime * speed);
+            yield return new WaitForSeconds(0.01f);
+        }
+    }
+    
+
+    
+    
+
+
+    
+}
