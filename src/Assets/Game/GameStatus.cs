@@ -263,6 +263,11 @@ public class GameStatus : MonoBehaviour
     public void Load() {
         Debug.Log("SaveSystem Count: " + FindObjectsOfType<GameStatus>().Length);
         GameData data = SaveSystem.LoadData();
+        if (data == null) {
+            UpdateAll();
+            loading.SetLoadingValue(10);
+            return;
+        }
         loading.SetLoadingValue(1);
         highestGeneration = data.highestGeneration;
         loading.SetLoadingValue(2);
