@@ -37,19 +37,12 @@ public class GameTests
 
     private static void StartGame() => Do("press Start", "wait 5");
 
-    private static void Click(Vector2 at)
-    {
-        Host.MouseDown(at);
-        Host.Frame();
-        Host.MouseUp();
-        Host.Frame();
-    }
+    private static void Click(Vector2 at) => Do(FormattableString.Invariant($"click {at.x:R} {at.y:R}"));
 
     // Waits, as a player would, until no crate or being lies over the one to press.
     private static Vector2 Uncovered(Component target)
     {
-        for (var i = 0; i < 3600 && Object.FindObjectsOfType<Collider2D>().Any(c => c.gameObject != target.gameObject
-            && Vector2.Distance(c.transform.position, target.transform.position) <= c.radius && c.transform.position.z <= target.transform.position.z); i++) Host.Frame();
+        for (var i = 0; i < 3600 && Host.ObjectAt(target.transform.position) != target.gameObject; i++) Host.Frame();
         return target.transform.position;
     }
 

@@ -70,9 +70,7 @@ namespace UnityEngine
             }
             if (pressed)
             {
-                mouseTarget = Object.FindObjectsOfType<Collider2D>()
-                    .Where(c => Vector2.Distance(c.transform.position, mouse) <= c.radius)
-                    .OrderBy(c => c.transform.position.z).FirstOrDefault()?.gameObject;
+                mouseTarget = ObjectAt(mouse);
                 SendAll(mouseTarget, "OnMouseDown");
             }
             else if (held) SendAll(mouseTarget, "OnMouseDrag");
@@ -106,6 +104,11 @@ namespace UnityEngine
             held = false;
             released = true;
         }
+
+        // The object whose collider under the point lies nearest the camera (smallest z): the one a press there reaches.
+        public static GameObject ObjectAt(Vector2 point) => Object.FindObjectsOfType<Collider2D>()
+            .Where(c => Vector2.Distance(c.transform.position, point) <= c.radius)
+            .OrderBy(c => c.transform.position.z).FirstOrDefault()?.gameObject;
 
         public static void PressKey(KeyCode pressedKey) => key = pressedKey;
 
@@ -192,21 +195,14 @@ namespace UnityEngine
             }
         }
 
-        private static void Remove(Object o)
+        // The scripts destroy only game objects: the object and those under it.
+        private static void Remove(Object root)
         {
-            if (o is Component component)
+            foreach (var go in objects.Where(g => IsUnder(g.transform, (GameObject)root)).ToList())
             {
-                component.destroyed = true;
-                component.gameObject.components.Remove(component);
-            }
-            else if (o is GameObject root)
-            {
-                foreach (var go in objects.Where(g => IsUnder(g.transform, root)).ToList())
-                {
-                    go.destroyed = true;
-                    go.components.ForEach(c => c.destroyed = true);
-                    objects.Remove(go);
-                }
+                go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+                objects.Remove(go);
             }
             StopCoroutines(r => r.owner.destroyed);
         }

@@ -38,7 +38,7 @@ namespace UnityEngine
                 {
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if ((field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                        if (field.IsPublic || field.IsDefined(typeof(SerializeField)))
                         {
                             field.SetValue(clone, field.GetValue(component));
                         }
