@@ -138,6 +138,12 @@ public class GameTests
         Do("wait 4.1");
         Assert.True(Status.currency >= earned + 1);
         Assert.Equal(Status.ConvertTextNumber(Status.currency), Object.FindObjectsOfType<Text>().Single(t => t.name == "Currency").text);
+        Status.SetGenStat(4, 0, 5);
+        Spawn(4);
+        Do("wait 2");
+        earned = Status.currency;
+        Do("wait 20");
+        Assert.InRange(Status.currency - earned, 4 * 1024, 7 * 1024);
     }
 
     [Fact]

@@ -69,8 +69,11 @@ public class Evolver : MonoBehaviour
         gameObject.layer = GetGenLayer(generation);
 
         ChangePage();
-        StartCoroutine(Move());
-        StartCoroutine(Produce());
+        if (page == 0)
+        {
+            StartCoroutine(Move());
+            StartCoroutine(Produce());
+        }
     }
 
     public void SetBeing(int gen)
