@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class SpawnShopUI : MonoBehaviour
 {
     [SerializeField] GameObject[] spawnGenButton = new GameObject[10];
-    [SerializeField] UnityEngine.UI.Text[] genCostText = new Text[10];
+    [SerializeField] Text[] genCostText = new Text[10];
     [Header("Spawn Parameters")]
     [SerializeField] private float xSpawnMin = -2;
     [SerializeField] private float xSpawnMax = 2;
