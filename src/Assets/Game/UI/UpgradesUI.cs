@@ -18,7 +18,7 @@ public class UpgradesUI : MonoBehaviour {
         changeArea = FindObjectOfType<ChangeArea>();
         yPosition[0] = -10;
         yPosition[1] = 0;
-        transform.position = new Vector2(0, -10);
+        transform.position = new Vector2(0, yPosition[0]);
     }
 
     public void ToggleUpgrades() {
